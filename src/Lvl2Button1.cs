@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// Floor button that the player presses by touch; it starts its platform's LerpPlatformLvl2.
+/// </summary>
+public class Lvl2Button1 : MonoBehaviour
+{
+    public GameObject platformToMove;
+
+    public bool isDown;
+
+    private void OnTriggerEnter2D(Collider2D collision)
+    {
+        if (collision.gameObject.tag == "Player")
+        {
+            isDown = true;
+            // platformToMove must carry a LerpPlatformLvl2 component.
+            platformToMove.GetComponent<LerpPlatformLvl2>().moveNow = true;
+        }
+    }
+}
