@@ -10,6 +10,18 @@ using Xunit;
 /// save folder.</summary>
 public abstract class GameTest : IDisposable
 {
+    /// <summary>The port of the leaderboard stand-in; the game reaches it through http_proxy.</summary>
+    protected static readonly int LeaderboardPort;
+
+    static GameTest()
+    {
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        LeaderboardPort = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + LeaderboardPort);
+    }
+
     protected GameTest()
     {
         Engine.Reset();
@@ -19,7 +31,7 @@ public abstract class GameTest : IDisposable
         Scenes.Register();
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         Engine.Reset();
         if (Directory.Exists(Application.dataPath))

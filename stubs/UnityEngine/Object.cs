@@ -148,20 +148,18 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value = null) => Engine.Send(this, methodName, value == null ? new object[0] : new[] { value });
 
+        /// <summary>Finds an active object by name, or by a path "a/b" of names up its parents; a
+        /// leading '/' ties the path to a root.</summary>
         public static GameObject Find(string name)
         {
             string[] parts = name.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-            if (name.Contains("/"))
-            {
-                foreach (GameObject root in Engine.roots.ToArray())
-                {
-                    if (root.name != parts[0] || !root.activeInHierarchy) continue;
-                    Transform t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts, 1, parts.Length - 1));
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                return null;
-            }
-            return Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+            return Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && PathMatches(g.transform, parts, name.StartsWith("/")));
+        }
+        static bool PathMatches(Transform t, string[] parts, bool fromRoot)
+        {
+            for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
+                if (t == null || t.gameObject.name != parts[i]) return false;
+            return !fromRoot || t == null;
         }
         public static GameObject FindGameObjectWithTag(string tag) => Engine.SceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
         public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
