@@ -68,4 +68,48 @@ public abstract class GameTest : IDisposable
         Assert.True(RunUntil(() => Scene == "Level" + level, 5));
         Run(0.05f);
     }
+
+    /// <summary>A scene of Ralph on a long flat ground (y 0) with the given powers; extras adds the
+    /// test's own objects before Ralph.</summary>
+    protected static GameObject Playground(bool push = true, bool crystal = false, bool magnet = false, Action extras = null)
+    {
+        Engine.RegisterScene("Playground", () =>
+        {
+            Scenes.Activate(Scenes.Carryover(), Scenes.FadeDeath(), Scenes.Ground("Ground", 0, -0.5f, 400, 1));
+            extras?.Invoke();
+            Scenes.Activate(Scenes.Ralph(0, 0.5f));
+        });
+        Engine.LoadNow("Playground");
+        Info.hasPushPower = push;
+        Info.hasCrystalPower = crystal;
+        Info.hasMagnetPower = magnet;
+        Engine.Frame();
+        return GameObject.Find("Ralph");
+    }
+
+    protected static Rigidbody2D Body(GameObject go) => go.GetComponent<Rigidbody2D>();
+
+    protected static void Point(Vector3 world) => Input.mousePosition = Camera.main.WorldToScreenPoint(world);
+
+    /// <summary>Presses a mouse button with the pointer at a world point, holds it, lets go.</summary>
+    protected static void Click(int button, Vector3 world, float hold = 0)
+    {
+        Point(world);
+        Input.SetMouseButton(button, true);
+        Engine.Frame();
+        Run(hold);
+        Input.SetMouseButton(button, false);
+        Engine.Frame();
+    }
+
+    /// <summary>A trigger box on a root object, switched on after the callback wires it.</summary>
+    protected static T Trigger<T>(string name, float x, float y, float w = 1, float h = 1, Action<T> wire = null) where T : Component
+    {
+        GameObject go = Scenes.Obj(name, null, x, y);
+        Scenes.Box(go, w, h, true);
+        T component = go.AddComponent<T>();
+        wire?.Invoke(component);
+        Scenes.Activate(go);
+        return component;
+    }
 }

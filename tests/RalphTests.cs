@@ -1,0 +1,170 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Playing Ralph (job 7) and his powers (job 8).</summary>
+public class RalphTests : GameTest
+{
+    [Fact]
+    public void RalphRestsOnTheGroundAndAClickPushesHimAwayFromThePointer()
+    {
+        GameObject ralph = Playground();
+        Body(ralph).velocity = new Vector2(0, -3);
+        Run(0.5f);
+        Assert.Equal(0.5f, ralph.transform.position.y, 1);
+        Assert.Equal(0f, Body(ralph).velocity.y, 3);
+
+        Click(0, ralph.transform.position + new Vector3(-2, -2, 0));
+
+        Vector2 v = Body(ralph).velocity;
+        Assert.True(v.x > 6 && v.y > 6, v.ToString());
+        Assert.InRange(Vector2.Angle(Vector2.right, v), 40f, 46f);
+        Assert.True(Audio.getSound("Jump").isPlaying);
+        Assert.Equal(1, GameObject.Find("PushParticles(Clone)").GetComponent<ParticleSystem>().isPlaying ? 1 : 0);
+    }
+
+    [Fact]
+    public void ASecondPushWaitsForTheGroundAndTheCooldown()
+    {
+        GameObject ralph = Playground();
+        Run(0.2f);
+        Click(0, ralph.transform.position + Vector3.down);
+        Run(0.1f);
+        float rising = Body(ralph).velocity.y;
+
+        Click(0, ralph.transform.position + Vector3.down);
+        Assert.True(Body(ralph).velocity.y < rising, "no push in the air");
+
+        Assert.True(RunUntil(() => Body(ralph).velocity.y == 0 && ralph.transform.position.y < 0.6f, 5));
+        RalphController controller = ralph.GetComponent<RalphController>();
+        Engine.Frame();
+        Assert.True(controller.pushPowerReady && controller.pushPowerCDReady);
+        Click(0, ralph.transform.position + Vector3.down);
+        Assert.True(Body(ralph).velocity.y > 8);
+    }
+
+    [Fact]
+    public void HoldingTheButtonBoostsThePushAndTheSpeedIsCapped()
+    {
+        GameObject ralph = Playground();
+        Run(0.2f);
+        Click(0, ralph.transform.position + Vector3.left, 0.3f);
+        float held = Body(ralph).velocity.x;
+        Assert.InRange(held, 12f, 17f);
+
+        Body(ralph).velocity = new Vector2(40, 0);
+        Run(0.05f);
+        Assert.Equal(24f, Body(ralph).velocity.magnitude, 0);
+    }
+
+    [Fact]
+    public void StandingStillSixSecondsPutsRalphToSleep()
+    {
+        GameObject ralph = Playground();
+        RalphController controller = ralph.GetComponent<RalphController>();
+        Run(5);
+        Assert.Same(controller.ralphFace.standard, ralph.GetComponent<SpriteRenderer>().sprite);
+        Run(2);
+        Assert.Same(controller.ralphFace.sleepy, ralph.GetComponent<SpriteRenderer>().sprite);
+        Assert.NotNull(GameObject.Find("ZParticles(Clone)"));
+
+        Body(ralph).velocity = new Vector2(-11, 0);
+        Assert.True(RunUntil(() => GameObject.Find("ZParticles(Clone)") == null, 2));
+    }
+
+    [Fact]
+    public void AHardLandingRaisesDustPlaysTheSoundAndShakesTheCamera()
+    {
+        GameObject ralph = Playground();
+        ralph.transform.position = new Vector3(0, 40, 0);
+        RalphController controller = ralph.GetComponent<RalphController>();
+        Transform cam = controller.camInst.transform.Find("Main Camera");
+        Assert.False(Audio.getSound("HitGround").isPlaying);
+
+        Assert.True(RunUntil(() => ralph.transform.position.y < 0.6f, 5));
+        Engine.Frame();
+        Assert.True(Audio.getSound("HitGround").isPlaying);
+        Assert.NotNull(GameObject.Find("Dust(Clone)"));
+        Assert.NotEqual(Vector3.zero, cam.localPosition);
+        Run(0.5f);
+        Assert.Equal(Vector3.zero, cam.localPosition);
+    }
+
+    [Fact]
+    public void RalphsSpeedChoosesTheMusicLayers()
+    {
+        GameObject ralph = Playground();
+        Body(ralph).drag = 0;
+        Run(0.1f);
+        for (int i = 0; i < 180; i++)
+        {
+            Body(ralph).velocity = new Vector2(-12, 0);
+            Engine.Frame();
+        }
+        Assert.Equal(CarryoverInfo.SoundLevel.e3, Info.currentSoundLevel);
+        Run(1.5f);
+        Assert.Equal(new[] { 1f, 1f, 1f, 0f, 0f }, new[] { 1, 2, 3, 4, 5 }.Select(i => Audio.getVolume("Main_e" + i)));
+    }
+
+    [Fact]
+    public void TheClampedPointerStaysNearRalphAndAimsThePush()
+    {
+        GameObject ralph = Playground(extras: () => Info.mouseLocked = true);
+        Run(0.1f);
+        GameObject cursor = GameObject.Find("MouseClamper(Clone)");
+        Input.MoveMouse(60, 0);
+        Run(0.1f);
+        Assert.Equal(5f, cursor.transform.position.x - ralph.transform.position.x, 1);
+
+        Input.SetMouseButton(0, true);
+        Engine.Frame();
+        Input.SetMouseButton(0, false);
+        Assert.True(Body(ralph).velocity.x < -8);
+    }
+
+    [Fact]
+    public void TheCursorTurnsGreenOnAPushAndBack()
+    {
+        GameObject ralph = Playground();
+        CursorScript cursor = new GameObject("Cursor").AddComponent<CursorScript>();
+        cursor.cursorNorm = new Texture2D();
+        cursor.cursorGreen = new Texture2D();
+        Run(0.1f);
+        Point(ralph.transform.position + Vector3.left);
+        Input.SetMouseButton(0, true);
+        Engine.Frame();
+        Assert.Same(cursor.cursorGreen, Cursor.current);
+        Run(0.3f);
+        Assert.Same(cursor.cursorNorm, Cursor.current);
+    }
+
+    [Fact]
+    public void TheMiddleButtonShootsACrystalThatGrowsWhereItHits()
+    {
+        GameObject ralph = Playground(crystal: true, extras: () => Scenes.Activate(Scenes.Ground("Wall", 3, 2, 1, 4)));
+        Run(0.1f);
+        Click(2, ralph.transform.position + Vector3.right);
+        Assert.NotNull(GameObject.Find("Crystal Spawner Projectile(Clone)"));
+        Assert.True(RunUntil(() => GameObject.Find("Crystal Cluster(Clone)") != null, 1));
+        Assert.Null(GameObject.Find("Crystal Spawner Projectile(Clone)"));
+        Engine.Frame();
+        Assert.True(Audio.getSound("CrystalForm").isPlaying);
+        Assert.InRange(GameObject.Find("Crystal Cluster(Clone)").transform.position.x, 2.48f, 2.52f);
+    }
+
+    [Fact]
+    public void TheRightButtonSendsLightningThatTogglesTheMagnetItHits()
+    {
+        Magnet magnet = null;
+        GameObject ralph = Playground(magnet: true, extras: () => magnet = MagnetTests.BoxMagnet(4, 1, false));
+        Run(0.1f);
+        Click(1, ralph.transform.position + new Vector3(1, 0, 0));
+        Assert.True(magnet.activated);
+        Assert.Equal(1, GameObject.Find("LightningBolt(Clone)").GetComponent<DigitalRuby.LightningBolt.LightningBoltScript>().triggerCount);
+        Assert.Same(magnet.gameObject, ralph.GetComponent<RalphLightning>().lastMagnet);
+
+        Click(1, ralph.transform.position + new Vector3(1, 0, 0));
+        Assert.False(magnet.activated);
+        Assert.Null(ralph.GetComponent<RalphLightning>().lastMagnet);
+    }
+}
