@@ -11,6 +11,8 @@ public static class Program
     public static int Main(string[] args)
     {
         Debug.printLogs = false;
+        // A fresh save, so Start begins a new game at Level1.
+        SaveManager.ClearSaves();
         Scenes.Register();
         Engine.LoadNow("IntroMenu");
         Engine.Run(0.5f);

@@ -43,6 +43,8 @@ public class HighscoreTests : GameTest
         Find<IntroButtons>("MainMenuCanvas").StartSpeedrun();
         Assert.True(Info.useTimer);
         Assert.True(RunUntil(() => Scene == "Level1", 5));
+        Run(0.1f);
+        Teleport(1.5f);
         Run(0.5f);
         Assert.True(Info.timerRef.initiated);
         Teleport(20);
