@@ -36,12 +36,12 @@ public class CursorScript : MonoBehaviour {
             // colour early.
             StartCoroutine(MouseClickChange());
         }
-        if (Input.GetMouseButtonDown(1) && CarryoverInfo.Instance.hasCrystalPower)
+        if (Input.GetMouseButtonDown(2) && CarryoverInfo.Instance.hasCrystalPower)
         {
             Cursor.SetCursor(cursorBlue, hotSpot, cursorMode);
             StartCoroutine(MouseClickChange());
         }
-        if (Input.GetMouseButtonDown(2) && CarryoverInfo.Instance.hasMagnetPower)
+        if (Input.GetMouseButtonDown(1) && CarryoverInfo.Instance.hasMagnetPower)
         {
             Cursor.SetCursor(cursorYellow, hotSpot, cursorMode);
             StartCoroutine(MouseClickChange());

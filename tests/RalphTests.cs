@@ -20,7 +20,10 @@ public class RalphTests : GameTest
         Assert.True(v.x > 6 && v.y > 6, v.ToString());
         Assert.InRange(Vector2.Angle(Vector2.right, v), 40f, 46f);
         Assert.True(Audio.getSound("Jump").isPlaying);
-        Assert.Equal(1, GameObject.Find("PushParticles(Clone)").GetComponent<ParticleSystem>().isPlaying ? 1 : 0);
+        GameObject particles = GameObject.Find("PushParticles(Clone)");
+        Assert.True(particles.GetComponent<ParticleSystem>().isPlaying);
+        Run(0.3f);
+        Assert.Equal(ralph.transform.position, particles.transform.position);
     }
 
     [Fact]
@@ -123,12 +126,14 @@ public class RalphTests : GameTest
     }
 
     [Fact]
-    public void TheCursorTurnsGreenOnAPushAndBack()
+    public void TheCursorTakesThePowersColourOnItsButtonAndTurnsBack()
     {
-        GameObject ralph = Playground();
+        GameObject ralph = Playground(magnet: true);
         CursorScript cursor = new GameObject("Cursor").AddComponent<CursorScript>();
         cursor.cursorNorm = new Texture2D();
         cursor.cursorGreen = new Texture2D();
+        cursor.cursorBlue = new Texture2D();
+        cursor.cursorYellow = new Texture2D();
         Run(0.1f);
         Point(ralph.transform.position + Vector3.left);
         Input.SetMouseButton(0, true);
@@ -136,6 +141,12 @@ public class RalphTests : GameTest
         Assert.Same(cursor.cursorGreen, Cursor.current);
         Run(0.3f);
         Assert.Same(cursor.cursorNorm, Cursor.current);
+        Input.SetMouseButton(2, true);
+        Engine.Frame();
+        Assert.Same(cursor.cursorNorm, Cursor.current);
+        Input.SetMouseButton(1, true);
+        Engine.Frame();
+        Assert.Same(cursor.cursorYellow, Cursor.current);
     }
 
     [Fact]
@@ -166,5 +177,58 @@ public class RalphTests : GameTest
         Click(1, ralph.transform.position + new Vector3(1, 0, 0));
         Assert.False(magnet.activated);
         Assert.Null(ralph.GetComponent<RalphLightning>().lastMagnet);
+    }
+
+    [Fact]
+    public void LightningStopsAndStartsMachinesAndKeepsOneTargetOn()
+    {
+        MovePlatform machine = null;
+        Magnet magnet = null;
+        GameObject ralph = Playground(magnet: true, extras: () =>
+        {
+            magnet = MagnetTests.BoxMagnet(-4, 0.5f, false);
+            GameObject go = Scenes.Ground("Machine", 4, 0.5f, 1, 1);
+            go.tag = "Machine";
+            go.AddComponent<Rigidbody2D>().isKinematic = true;
+            machine = go.AddComponent<MovePlatform>();
+            Scenes.Activate(go);
+        });
+        Run(0.1f);
+        Click(1, ralph.transform.position + Vector3.left);
+        Assert.True(magnet.activated);
+        Click(1, ralph.transform.position + Vector3.right);
+        Assert.True(machine.wait);
+        Assert.False(magnet.activated);
+        Assert.Same(machine.gameObject, ralph.GetComponent<RalphLightning>().lastMagnet);
+        Click(1, ralph.transform.position + Vector3.right);
+        Assert.False(machine.wait);
+    }
+
+    [Fact]
+    public void AFiredBoltSwitchesTheMagnetItStrikes()
+    {
+        Magnet magnet = null;
+        Lightning gun = null;
+        Playground(extras: () =>
+        {
+            magnet = MagnetTests.BoxMagnet(5, 3, false);
+            GameObject bolt = Scenes.Prefab("Bolt");
+            bolt.AddComponent<Rigidbody2D>().gravityScale = 0;
+            bolt.AddComponent<CircleCollider2D>().radius = 0.2f;
+            GameObject sparks = Scenes.Prefab("Sparks");
+            sparks.AddComponent<ParticleSystem>();
+            Scenes.Set(bolt.AddComponent<LightningBolt>(), "particles", sparks);
+            GameObject go = Scenes.Obj("Gun", null, 0, 3);
+            gun = go.AddComponent<Lightning>();
+            Scenes.Set(gun, "lightningBolt", bolt);
+            Scenes.Set(gun, "lightningSpeed", 20f);
+            Scenes.Activate(go);
+        });
+        Engine.Frame();
+        gun.Fire(Vector2.right);
+        Assert.True(RunUntil(() => magnet.activated, 1));
+        Engine.Frame();
+        Assert.Null(GameObject.Find("Bolt(Clone)"));
+        Assert.True(GameObject.Find("Sparks(Clone)").GetComponent<ParticleSystem>().isPlaying);
     }
 }
