@@ -31,13 +31,17 @@ public abstract class GameTest : IDisposable
         Scenes.Register();
     }
 
+    /// <summary>Cleans up, and fails the test if a script threw along the way (the engine logs
+    /// those and goes on).</summary>
     public virtual void Dispose()
     {
+        var errors = new System.Collections.Generic.List<Exception>(Engine.Errors);
         Engine.Reset();
         if (Directory.Exists(Application.dataPath))
         {
             Directory.Delete(Application.dataPath, true);
         }
+        Assert.Empty(errors);
     }
 
     protected static CarryoverInfo Info => CarryoverInfo.Instance;

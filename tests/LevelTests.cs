@@ -109,7 +109,6 @@ public class LevelTests : GameTest
         Assert.True(RunUntil(() => Scene == "LevelSelect", 3));
         Assert.Equal(1f, SavedGame().levelDataList[1].bestTime);
         Assert.Equal(2, SavedGame().furthestLevel);
-        Assert.Empty(Engine.Errors);
     }
 
     [Fact]

@@ -21,7 +21,6 @@ public class MenuTests : GameTest
         Assert.False(Info.hasMagnetPower);
         Assert.Equal("Anonymous", SavedGame().playerName);
         Assert.True(Audio.getSound("Main").isPlaying);
-        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -55,7 +54,6 @@ public class MenuTests : GameTest
         Assert.True(Audio.IsPlaying("MainTheme"));
         Find<IntroButtons>("MainMenuCanvas").SpecificLevel(2);
         Assert.True(RunUntil(() => Scene == "Level2", 5));
-        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
