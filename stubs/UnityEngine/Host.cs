@@ -140,10 +140,8 @@ namespace UnityEngine
         /// <summary>Stand-in only: when false, Log prints nothing (errors still print).</summary>
         public static bool printLogs = true;
         public static void Log(object message) { if (printLogs) Console.WriteLine(message); }
-        public static void LogWarning(object message) { if (printLogs) Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     public static class Gizmos

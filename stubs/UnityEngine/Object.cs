@@ -38,7 +38,6 @@ namespace UnityEngine
             if (obj == null) return;
             Engine.ScheduleDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) { if (obj != null) Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -46,17 +45,12 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.keptOnLoad = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object =>
-            Engine.SceneObjects().SelectMany(g => g.components).OfType<T>().FirstOrDefault(c => (c as Component)?.gameObject.activeInHierarchy ?? true);
-
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Engine.Clone(original, null, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
             (T)Engine.Clone(original, parent, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Engine.Clone(original, null, position, rotation);
     }
 
     public class GameObject : Object
@@ -196,7 +190,6 @@ namespace UnityEngine
                 if (gameObject != null && gameObject.activeInHierarchy && !destroyed) Engine.EnabledChanged(this);
             }
         }
-        public bool isActiveAndEnabled => enabledFlag && gameObject.activeInHierarchy;
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -226,11 +219,7 @@ namespace UnityEngine
             object[] args = m.GetParameters().Length == 0 ? new object[0] : new[] { value };
             return StartCoroutine((IEnumerator)m.Invoke(this, args));
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopAllCoroutines() { foreach (Coroutine c in Engine.coroutines.Where(c => c.owner == this)) c.done = true; }
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.PendingInvoke { target = this, method = methodName, at = Time.time + time });
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.target == this);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction { }

@@ -82,7 +82,6 @@ namespace UnityEngine
         public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform => collider == null ? null : collider.transform;
-        public Rigidbody2D rigidbody => collider == null ? null : collider.attachedRigidbody;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
@@ -95,11 +94,9 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public ContactPoint2D[] contacts { get; internal set; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     public class Rigidbody2D : Component
@@ -367,10 +364,10 @@ namespace UnityEngine
         {
             Collider2D a = pair.Item1, b = pair.Item2;
             if (a == null || b == null) return;
-            var toA = new Collision2D { collider = b, otherCollider = a, contacts = seenByFirst.contacts };
+            var toA = new Collision2D { collider = b, contacts = seenByFirst.contacts };
             var toB = new Collision2D
             {
-                collider = a, otherCollider = b,
+                collider = a,
                 contacts = seenByFirst.contacts.Select(p => new ContactPoint2D { point = p.point, normal = -p.normal }).ToArray(),
             };
             Engine.Send(a.gameObject, message, new object[] { toA });

@@ -245,10 +245,9 @@ namespace UnityEngine.Video
     public class VideoPlayer : Behaviour
     {
         public bool isPlaying { get; private set; }
-        public bool isPrepared { get; private set; }
         public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; isPrepared = false; }
-        public void Prepare() { isPrepared = true; }
+        public void Stop() { isPlaying = false; }
+        public void Prepare() { }
     }
 }
 

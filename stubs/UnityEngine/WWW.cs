@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task task;
@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             task = Fetch(url);
         }
 
@@ -35,12 +34,10 @@ namespace UnityEngine
             }
         }
 
-        public string url { get; }
         public bool isDone => task.IsCompleted;
         public string text => isDone ? body : string.Empty;
         public string error => isDone ? failure : null;
         public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-        public void Dispose() { }
     }
 }
 
