@@ -268,7 +268,7 @@ public class WorldTests : GameTest
         Assert.False(animated.GetComponent<Animator>().enabled);
         Body(ralph).velocity = Vector2.zero;
         animated.SendMessage("OnParticleCollision", ralph);
-        Engine.Frame();
+        Run(0.05f);
         Assert.True(Body(ralph).velocity.x > 0);
     }
 }
