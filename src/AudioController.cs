@@ -13,12 +13,12 @@ public class AudioController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // q fades Main1 to silence and a brings it back to full, each over 1.5 s.
+        // q fades Main_e1 to silence and a brings it back to full, each over 1.5 s.
         if(Input.GetKeyDown("q")){
-            manager.FadeToVolume("Main1", 0, 1.5f);
+            manager.FadeToVolume("Main_e1", 0, 1.5f);
         }
         if(Input.GetKeyDown("a")){
-            manager.FadeToVolume("Main1", 1, 1.5f);
+            manager.FadeToVolume("Main_e1", 1, 1.5f);
         }
     }
 }

@@ -208,18 +208,18 @@ public class WorldTests : GameTest
 
         GameObject go = Scenes.Obj("Music");
         AudioManager music = go.AddComponent<AudioManager>();
-        music.sounds = new[] { "Main", "Main_e1", "Main_e2", "Main_e3", "Main_e4", "Main_e5", "Main1" }.Select(n => new Sound { name = n }).ToArray();
+        music.sounds = new[] { "Main", "Main_e1", "Main_e2", "Main_e3", "Main_e4", "Main_e5" }.Select(n => new Sound { name = n }).ToArray();
         go.AddComponent<PlayMusic>();
         go.AddComponent<AudioController>();
         Scenes.Activate(go);
         Engine.Frame();
-        Assert.All(music.sounds.Take(6), s => Assert.True(s.source.isPlaying));
+        Assert.All(music.sounds, s => Assert.True(s.source.isPlaying));
         Input.PressKey("q");
         Run(1.6f);
-        Assert.Equal(0f, music.getVolume("Main1"));
+        Assert.Equal(0f, music.getVolume("Main_e1"));
         Input.PressKey("a");
         Run(1.6f);
-        Assert.Equal(1f, music.getVolume("Main1"));
+        Assert.Equal(1f, music.getVolume("Main_e1"));
     }
 
     [Fact]
