@@ -47,7 +47,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void WaterDrownsRalphAndTheResetKeyRestartsALevelButNotLevelOne()
+    public void WaterAndWaterfallsKillRalphAndTheResetKeyRestartsALevelButNotLevelOne()
     {
         EnterLevel(2);
         Hazard("WaterTiles", 0.5f);
@@ -59,6 +59,12 @@ public class LevelTests : GameTest
         Run(0.6f);
         Assert.NotSame(before, Ralph);
         Assert.Equal(0f, Ralph.transform.position.x);
+
+        Hazard("Waterfall", 0.5f);
+        Engine.Frame();
+        Engine.Frame();
+        Assert.True(Audio.getSound("DieWaterfall").isPlaying);
+        Run(0.6f);
 
         before = Ralph;
         Input.PressKey("t");
