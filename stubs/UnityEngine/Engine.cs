@@ -400,26 +400,22 @@ namespace UnityEngine
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map, c.GetType());
 
             Transform rt = root.transform;
-            rt.localScale = source.transform.localScale;
+            if (parent != null)
+            {
+                rt.parentRef = parent;
+                parent.children.Add(rt);
+            }
+            else roots.Add(root);
             if (position.HasValue)
             {
-                rt.localPosition = position.Value;
-                rt.localRotation = rotation.Value;
+                rt.position = position.Value;
+                rt.rotation = rotation.Value;
             }
             else if (parent == null)
             {
                 rt.localPosition = source.transform.position;
                 rt.localRotation = source.transform.rotation;
             }
-            if (parent != null)
-            {
-                Vector3 world = rt.localPosition;
-                Quaternion worldRot = rt.localRotation;
-                rt.parentRef = parent;
-                parent.children.Add(rt);
-                if (position.HasValue) { rt.position = world; rt.rotation = worldRot; }
-            }
-            else roots.Add(root);
             if (root.activeInHierarchy)
             {
                 var all = new List<GameObject>();

@@ -164,15 +164,17 @@ namespace UnityEngine
             return Colliders().FirstOrDefault(c => InMask(c, layerMask) && Separation(circle, c.GetShape(), out _, out _) <= 0f);
         }
 
-        /// <summary>Sweeps the shape along the direction; hits nearest first. A shape that starts inside
-        /// a collider hits it at distance 0.</summary>
-        static List<RaycastHit2D> Cast(Shape moving, Vector2 direction, float distance, int layerMask, Func<Collider2D, bool> skip = null)
+        static List<RaycastHit2D> Cast(Shape moving, Vector2 direction, float distance, int layerMask) =>
+            Cast(moving, direction, distance, Colliders().Where(c => InMask(c, layerMask)));
+
+        /// <summary>Sweeps the shape along the direction against the candidates; hits nearest first. A
+        /// shape that starts inside a collider hits it at distance 0.</summary>
+        static List<RaycastHit2D> Cast(Shape moving, Vector2 direction, float distance, IEnumerable<Collider2D> candidates)
         {
             var hits = new List<RaycastHit2D>();
             Vector2 d = direction.normalized;
-            foreach (Collider2D c in Colliders())
+            foreach (Collider2D c in candidates)
             {
-                if (!InMask(c, layerMask) || skip != null && skip(c)) continue;
                 Shape target = c.GetShape();
                 if (!Sweep(moving, d, distance, target, out float t, out Vector2 n)) continue;
                 Vector2 centre = moving.c + d * t;
@@ -327,7 +329,7 @@ namespace UnityEngine
             {
                 float length = move.magnitude;
                 Vector2 dir = move / length;
-                RaycastHit2D hit = Cast(own.GetShape(), dir, length, ~0, c => !Solid(c, rb)).FirstOrDefault();
+                RaycastHit2D hit = Cast(own.GetShape(), dir, length, solids).FirstOrDefault();
                 if (!hit)
                 {
                     rb.position += move;
