@@ -252,7 +252,7 @@ public class PlatformTests : GameTest
         SpeedPlatform pad = null;
         GameObject ralph = Playground(extras: () =>
         {
-            pad = Trigger<SpeedPlatform>("Pad", 0, 0.5f, 1, 1, p =>
+            pad = Trigger<SpeedPlatform>("Pad", 0, 2.5f, 1, 1, p =>
             {
                 p.overrideAngle = true;
                 p.angle = 90;
@@ -260,10 +260,14 @@ public class PlatformTests : GameTest
             });
             pad.tag = "SpeedPlatform";
         });
-        Engine.Frame();
+        RalphController controller = ralph.GetComponent<RalphController>();
+        Run(0.1f);
+        Click(0, ralph.transform.position + Vector3.down);
+        Assert.False(controller.pushPowerReady);
+        Assert.True(RunUntil(() => !pad.isReady, 1));
+        Assert.True(controller.pushPowerReady);
         Engine.Frame();
         Assert.Equal(24f, Body(ralph).velocity.y, 0);
-        Assert.False(pad.isReady);
         Run(1.1f);
         Assert.True(pad.isReady);
     }
