@@ -81,11 +81,6 @@ public class CarryoverInfo : MonoBehaviour
         Instance = this;
         DontDestroyOnLoad(gameObject);
 
-        if (audioManager == null)
-        {
-            audioManager = GetComponent<AudioManager>();
-        }
-
         saveData = SaveManager.LoadGameData(out bool wasEmpty);
         levelDataList = saveData.levelDataList;
         furthestLevel = saveData.furthestLevel;

@@ -149,6 +149,7 @@ public class IntroButtons : MonoBehaviour
         CarryoverInfo.Instance.fromSceneSelect = true;
 
         CarryoverInfo.Instance.checkpointUsed = false;
+        CarryoverInfo.Instance.lvl5State = false;
         CarryoverInfo.Instance.SaveEverything();
     
         CarryoverInfo.Instance.StartOverallTimer(false);
@@ -244,6 +245,7 @@ public class IntroButtons : MonoBehaviour
     public void StartMenu()
     {
         CarryoverInfo.Instance.fromSceneSelect = false;
+        Time.timeScale = 1;
         SceneManager.LoadScene("IntroMenu");
     }
 

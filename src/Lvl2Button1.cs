@@ -9,6 +9,16 @@ public class Lvl2Button1 : MonoBehaviour
 
     public bool isDown;
 
+    // A level state saved by lvl5savestate brings the button back pressed after a reload.
+    private void Start()
+    {
+        if (CarryoverInfo.Instance.lvl5State)
+        {
+            isDown = true;
+            platformToMove.GetComponent<LerpPlatformLvl2>().moveNow = true;
+        }
+    }
+
     private void OnTriggerEnter2D(Collider2D collision)
     {
         if (collision.gameObject.tag == "Player")

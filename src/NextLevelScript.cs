@@ -42,6 +42,7 @@ public class NextLevelScript : MonoBehaviour
     {
         //set checkpoint to false
         CarryoverInfo.Instance.checkpointUsed = false;
+        CarryoverInfo.Instance.lvl5State = false;
 
         //pause, and save time
         if (CarryoverInfo.Instance.levelTimerInst.theTime > 0f)

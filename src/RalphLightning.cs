@@ -83,7 +83,7 @@ public class RalphLightning : MonoBehaviour
 
                             if (lastMagnet != null)
                             {
-                                lastMagnet.GetComponent<Magnet>().Activate();
+                                ToggleLastMagnet();
                             }
 
                             lastMagnet = hit[i].transform.gameObject;
@@ -104,7 +104,7 @@ public class RalphLightning : MonoBehaviour
                             hit[i].transform.GetComponent<MovePlatform>().wait = !hit[i].transform.GetComponent<MovePlatform>().wait;
                             if(lastMagnet!=null)
                             {
-                                lastMagnet.GetComponent<Magnet>().Activate();
+                                ToggleLastMagnet();
                             }
 
                             lastMagnet = hit[i].transform.gameObject;
@@ -120,5 +120,18 @@ public class RalphLightning : MonoBehaviour
             lightningBoltInst.transform.Find("LightningEnd").position = startPos + direction * lenght;
         }
         lightningBoltInst.GetComponent<LightningBoltScript>().Trigger();
+    }
+
+    // lastMagnet holds a magnet or a halted machine; each is toggled by its kind.
+    void ToggleLastMagnet()
+    {
+        if (lastMagnet.CompareTag("Magnet"))
+        {
+            lastMagnet.GetComponent<Magnet>().Activate();
+        }
+        else
+        {
+            lastMagnet.GetComponent<MovePlatform>().wait = !lastMagnet.GetComponent<MovePlatform>().wait;
+        }
     }
 }

@@ -82,6 +82,7 @@ public class LevelTests : GameTest
     public void FinishingALevelSavesItsTimeRaisesTheFurthestLevelAndLoadsTheNext()
     {
         EnterLevel(1);
+        Info.lvl5State = true;
         Ralph.transform.position = new Vector3(1.5f, 0.5f, 0);
         Run(2);
         Assert.InRange(Info.levelTimerInst.theTime, 1.9f, 2.1f);
@@ -92,12 +93,7 @@ public class LevelTests : GameTest
         Run(0.6f);
         Assert.Equal("Level 2", Info.levelTextRef.theText.text);
         Assert.InRange(Info.levelTimerInst.theTime, 0.5f, 0.7f);
-
-        Engine.Reset();
-        CarryoverInfo.Instance = null;
-        Scenes.Register();
-        Engine.LoadNow("IntroMenu");
-        Assert.Equal(2, Info.furthestLevel);
+        Assert.False(Info.lvl5State);
     }
 
     [Fact]

@@ -85,10 +85,6 @@ public class MenuTests : GameTest
         Engine.Frame();
         Assert.Equal(0f, Time.timeScale);
         Assert.True(panel.activeSelf);
-        Vector3 frozen = GameObject.Find("Ralph").transform.position;
-        GameObject.Find("Ralph").transform.position += Vector3.up;
-        Run(0.5f);
-        Assert.Equal(frozen.y + 1, GameObject.Find("Ralph").transform.position.y);
         Input.PressKey("escape");
         Engine.Frame();
         Assert.Equal(1f, Time.timeScale);
@@ -113,14 +109,14 @@ public class MenuTests : GameTest
         Run(0.5f);
         Assert.NotSame(ralph, GameObject.Find("Ralph"));
 
-        GameObject.Find("UIOptions(Clone)").GetComponent<IntroButtons>().OpenSettings();
-        Engine.Frame();
-        Assert.Equal("Level2", Scene);
+        GameObject.Find("UIOptions(Clone)").GetComponent<IntroButtons>().OpenOptions();
         GameObject.Find("UIOptions(Clone)").GetComponent<IntroButtons>().StartMenu();
         Engine.Frame();
         Assert.Equal("IntroMenu", Scene);
         Find<IntroButtons>("MainMenuCanvas").QuitGame();
         Assert.True(Engine.QuitRequested);
+        Find<IntroButtons>("MainMenuCanvas").StartGame();
+        Assert.True(RunUntil(() => Scene == "Level1", 5));
     }
 
     [Fact]

@@ -244,6 +244,13 @@ public class PlatformTests : GameTest
         Assert.Equal(17.5f, platform3.transform.position.x, 1);
         Assert.Equal(9f, hoverBot.transform.position.y, 1);
         Assert.Equal(1, Audio.getSound("HoverBot").playCount);
+
+        // After a death the saved level state brings the button back pressed.
+        ralph.GetComponent<PlayerDie>().Die(PlayerDie.DeathType.None);
+        Assert.True(RunUntil(() => GameObject.Find("Ralph") != ralph, 3));
+        Run(1);
+        Assert.True(button2.isDown);
+        Assert.InRange(platform2.transform.position.x, 11, 12.4f);
     }
 
     [Fact]

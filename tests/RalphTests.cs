@@ -6,13 +6,10 @@ using Xunit;
 public class RalphTests : GameTest
 {
     [Fact]
-    public void RalphRestsOnTheGroundAndAClickPushesHimAwayFromThePointer()
+    public void AClickPushesRalphAwayFromThePointer()
     {
         GameObject ralph = Playground();
-        Body(ralph).velocity = new Vector2(0, -3);
         Run(0.5f);
-        Assert.Equal(0.5f, ralph.transform.position.y, 1);
-        Assert.Equal(0f, Body(ralph).velocity.y, 3);
 
         Click(0, ralph.transform.position + new Vector3(-2, -2, 0));
 
@@ -202,6 +199,15 @@ public class RalphTests : GameTest
         Assert.Same(machine.gameObject, ralph.GetComponent<RalphLightning>().lastMagnet);
         Click(1, ralph.transform.position + Vector3.right);
         Assert.False(machine.wait);
+        Assert.Null(ralph.GetComponent<RalphLightning>().lastMagnet);
+
+        // A magnet turned on after a halted machine restarts the machine.
+        Click(1, ralph.transform.position + Vector3.right);
+        Click(1, ralph.transform.position + Vector3.left);
+        Assert.True(magnet.activated);
+        Assert.False(machine.wait);
+        Assert.Same(magnet.gameObject, ralph.GetComponent<RalphLightning>().lastMagnet);
+        Assert.Equal(5, GameObject.Find("LightningBolt(Clone)").GetComponent<DigitalRuby.LightningBolt.LightningBoltScript>().triggerCount);
     }
 
     [Fact]

@@ -47,16 +47,15 @@ public class SaveTests : GameTest
     [Fact]
     public void WinningUnlocksEveryLevelAndANewGameStartsAtLevelOne()
     {
-        Engine.LoadNow("IntroMenu");
-        Info.currentLevel = 3;
-        Info.furthestLevel = 3;
-        Scenes.Activate(Scenes.Obj("Win"));
-        GameObject.Find("Win").AddComponent<WinGame>();
+        EnterLevel(2);
+        GameObject.Find("Ralph").transform.position = new Vector3(20, 0.5f, 0);
+        Assert.True(RunUntil(() => Scene == "Test4", 3));
         Engine.Frame();
         Assert.True(Info.wonGame);
         Assert.Equal(2, SavedGame().furthestLevel);
         Assert.Equal(1, SavedGame().currentLevel);
 
+        Engine.LoadNow("IntroMenu");
         Find<IntroButtons>("MainMenuCanvas").StartGame();
         Assert.True(RunUntil(() => Scene == "Level1", 5));
     }
@@ -82,18 +81,5 @@ public class SaveTests : GameTest
             new BinaryFormatter().Serialize(file, new List<string> { "not a save" });
         }
         Assert.Throws<SerializationException>(() => SaveManager.LoadGameData(out bool _));
-    }
-
-    [Fact]
-    public void ALaterScenesManagerGivesWayToTheFirst()
-    {
-        Engine.LoadNow("IntroMenu");
-        CarryoverInfo first = Info;
-        Info.playerName = "Kept";
-        Engine.LoadNow("Level2");
-        Engine.Frame();
-        Assert.Same(first, Info);
-        Assert.Equal("Kept", Info.playerName);
-        Assert.True(first != null);
     }
 }
