@@ -57,6 +57,17 @@ public class MagnetTests : GameTest
         Assert.All(magnet.GetComponentsInChildren<MagnetSprite>(), m => Assert.Same(Off, m.GetComponent<SpriteRenderer>().sprite));
     }
 
+    [Fact]
+    public void AMagnetTurnedOnAWallPullsRalphInFrontOfItToItsFace()
+    {
+        GameObject ralph = Playground(extras: () => BoxMagnet(3, 2, true).transform.rotation = Quaternion.Euler(0, 0, 90));
+        Run(0.1f);
+        ralph.transform.position = new Vector3(6, 0.5f, 0);
+        Run(2);
+        Assert.Equal(-1f, ralph.GetComponent<Gravity>().currentDirection.x, 3);
+        Assert.Equal(4f, ralph.transform.position.x, 1);
+    }
+
     ActivateMagnets Button(float x, Magnet magnet, bool isSwitch)
     {
         return Trigger<ActivateMagnets>("Button", x, 0.5f, 1, 1, b =>

@@ -222,7 +222,7 @@ public class RalphTests : GameTest
             bolt.AddComponent<Rigidbody2D>().gravityScale = 0;
             bolt.AddComponent<CircleCollider2D>().radius = 0.2f;
             GameObject sparks = Scenes.Prefab("Sparks");
-            sparks.AddComponent<ParticleSystem>();
+            sparks.AddComponent<ParticleSystem>().Stop();
             Scenes.Set(bolt.AddComponent<LightningBolt>(), "particles", sparks);
             GameObject go = Scenes.Obj("Gun", null, 0, 3);
             gun = go.AddComponent<Lightning>();

@@ -61,8 +61,7 @@ public class WorldTests : GameTest
             }).GetComponent<MovePlatform>();
             Root("Button", 3, 0.5f, go =>
             {
-                Scenes.Box(go, 1, 1, true);
-                go.AddComponent<PolygonCollider2D>();
+                go.AddComponent<PolygonCollider2D>().isTrigger = true;
                 go.AddComponent<SpriteRenderer>();
                 Level5PlatformWaterfall button = go.AddComponent<Level5PlatformWaterfall>();
                 button.sprites = new[] { new Sprite(), new Sprite() };
@@ -248,14 +247,17 @@ public class WorldTests : GameTest
             cloud = Root("Cloud", 20, 5, go => go.AddComponent<DestroyCloud>());
             animated = Root("Animated", 25, 5, go =>
             {
-                go.AddComponent<Animator>();
+                go.AddComponent<Animator>().events = new[] { new AnimationEvent { time = 0.5f, functionName = "FreezeAnimation" } };
                 go.AddComponent<StopAnimation>();
-                go.AddComponent<WindBlower>();
                 go.AddComponent<StickCarryoverToRalph>();
             });
         });
         Engine.Frame();
         Assert.Equal(50f, ralph.transform.position.x);
+        Run(0.4f);
+        Assert.True(animated.GetComponent<Animator>().enabled);
+        Run(0.2f);
+        Assert.False(animated.GetComponent<Animator>().enabled);
         Assert.Equal(5f, lamp.GetComponentInChildren<ParticleSystem>().emission.rateOverTime.constant, 3);
         SpriteRenderer light = lamp.GetComponent<SpriteRenderer>();
         Assert.True(RunUntil(() => light.color.a < 0.6f, 4));
@@ -264,10 +266,15 @@ public class WorldTests : GameTest
         Assert.True(cloud == null);
         Assert.Equal(new Vector3(25, 5, 0), Info.transform.position);
 
-        animated.SendMessage("FreezeAnimation");
-        Assert.False(animated.GetComponent<Animator>().enabled);
+        // A fan 3 units left of Ralph whose wind covers him blows him away from it.
         Body(ralph).velocity = Vector2.zero;
-        animated.SendMessage("OnParticleCollision", ralph);
+        Root("Fan", ralph.transform.position.x - 3, ralph.transform.position.y, go =>
+        {
+            ParticleSystem.ShapeModule wind = go.AddComponent<ParticleSystem>().shape;
+            wind.position = new Vector3(3, 0, 0);
+            wind.scale = new Vector3(6, 2, 1);
+            go.AddComponent<WindBlower>();
+        });
         Run(0.05f);
         Assert.True(Body(ralph).velocity.x > 0);
     }

@@ -14,7 +14,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime = 1f / 60f;
-        public static float unscaledDeltaTime = 1f / 60f;
         public static float fixedDeltaTime = 0.02f;
         public static float time;
         public static float timeScale = 1f;
@@ -60,7 +59,7 @@ namespace UnityEngine
             pendingDestroys.Clear(); scenes.Clear(); asyncLoads.Clear(); Errors.Clear();
             activeScene = pendingLoad = -1;
             fixedAccumulator = 0; QuitRequested = false;
-            Time.time = 0; Time.timeScale = 1; Time.frameCount = 0; Time.deltaTime = Time.unscaledDeltaTime = 1f / 60f;
+            Time.time = 0; Time.timeScale = 1; Time.frameCount = 0; Time.deltaTime = 1f / 60f;
             Input.ResetAll();
             Physics2D.ResetContacts();
         }
@@ -69,11 +68,10 @@ namespace UnityEngine
         public static void LoadNow(string sceneName) => DoLoad(SceneIndex(sceneName));
 
         /// <summary>Stand-in only: runs one frame of dt seconds (fixed steps, Update, coroutines,
-        /// LateUpdate, destroys, then a pending scene load).</summary>
+        /// animation events, LateUpdate, destroys, then a pending scene load).</summary>
         public static void Frame(float dt = 1f / 60f)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
             RunStarts();
@@ -90,6 +88,7 @@ namespace UnityEngine
             Broadcast("Update");
             RunCoroutines();
             RunInvokes();
+            RunAnimators();
             Broadcast("LateUpdate");
             Input.EndFrame();
             RunDestroys();
@@ -100,6 +99,13 @@ namespace UnityEngine
         public static void Run(float seconds, float dt = 1f / 60f)
         {
             for (float t = 0; t < seconds - 1e-5f && !QuitRequested; t += dt) Frame(dt);
+        }
+
+        static void RunAnimators()
+        {
+            foreach (GameObject go in SceneObjects())
+                foreach (Animator a in go.GetComponents<Animator>())
+                    if (go.activeInHierarchy && a.enabled && !a.destroyed) a.Advance(Time.deltaTime);
         }
 
         internal static IEnumerable<GameObject> SceneObjects()

@@ -44,7 +44,7 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, Escape, Space, Return, W, T, Q, A }
+    public enum KeyCode { Escape }
 
     public static class Input
     {
@@ -96,7 +96,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
 
         public static Camera main
         {

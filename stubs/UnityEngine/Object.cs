@@ -125,21 +125,18 @@ namespace UnityEngine
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        public T[] GetComponentsInChildren<T>()
         {
             var found = new List<T>();
-            Collect(transform, found, includeInactive);
+            Collect(transform, found);
             return found.ToArray();
         }
-        static void Collect<T>(Transform t, List<T> found, bool includeInactive)
+        static void Collect<T>(Transform t, List<T> found)
         {
-            if (!includeInactive && !t.gameObject.activeSelfFlag) return;
+            if (!t.gameObject.activeSelfFlag) return;
             found.AddRange(t.gameObject.GetComponents<T>());
-            foreach (Transform child in t.children.ToArray()) Collect(child, found, includeInactive);
+            foreach (Transform child in t.children.ToArray()) Collect(child, found);
         }
-
-        public void SendMessage(string methodName, object value = null) => Engine.Send(this, methodName, value == null ? new object[0] : new[] { value });
 
         /// <summary>Finds an active object by name, or by a path "a/b" of names up its parents; a
         /// leading '/' ties the path to a root.</summary>
@@ -172,8 +169,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() => gameObjectRef.GetComponents<T>();
         public T GetComponentInChildren<T>() => gameObjectRef.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => gameObjectRef.GetComponentsInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObjectRef.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null) => gameObjectRef.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component

@@ -1,6 +1,7 @@
-// Engine stand-in: plain 2D physics. Boxes (axis-aligned, rotation ignored) and circles; casts and
-// overlaps filtered by layer; dynamic bodies moved by gravity, forces and drag and kept out of solid
-// colliders; trigger and collision enter/exit messages each fixed step.
+// Engine stand-in: plain 2D physics. Boxes (axis-aligned; a quarter turn swaps their extents, other
+// rotations are ignored), polygons as the unit square and circles; casts and overlaps filtered by
+// layer; dynamic bodies moved by gravity, forces and drag and kept out of solid colliders; trigger and
+// collision enter/exit messages, and particle collisions, each fixed step.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,19 +38,23 @@ namespace UnityEngine
                     new Vector3((s.half.x + s.r) * 2f, (s.half.y + s.r) * 2f, 0f));
             }
         }
-        internal virtual bool HasShape => true;
         internal virtual Shape GetShape() => new Shape { c = transform.position };
         protected Vector2 Center => transform.TransformPoint(offset);
+
+        /// <summary>The box of the given local size, scaled by the transform and turned a quarter turn
+        /// when the transform is.</summary>
+        internal Shape BoxShape(Vector2 size)
+        {
+            Vector3 s = transform.lossyScale;
+            var half = new Vector2(Math.Abs(size.x * s.x) / 2f, Math.Abs(size.y * s.y) / 2f);
+            return new Shape { c = Center, half = Physics2D.QuarterTurn(transform.rotation.eulerAngles.z) ? new Vector2(half.y, half.x) : half };
+        }
     }
 
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = Vector2.one;
-        internal override Shape GetShape()
-        {
-            Vector3 s = transform.lossyScale;
-            return new Shape { c = Center, half = new Vector2(Math.Abs(size.x * s.x) / 2f, Math.Abs(size.y * s.y) / 2f) };
-        }
+        internal override Shape GetShape() => BoxShape(size);
     }
 
     public class CircleCollider2D : Collider2D
@@ -62,10 +67,10 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Only its enabled flag is used; it has no shape here.</summary>
+    /// <summary>The shape the engine fits to a one-unit sprite: the object's unit square.</summary>
     public class PolygonCollider2D : Collider2D
     {
-        internal override bool HasShape => false;
+        internal override Shape GetShape() => BoxShape(Vector2.one);
     }
 
     /// <summary>A box of half extents half with corners rounded by r (a circle has half zero).</summary>
@@ -137,9 +142,12 @@ namespace UnityEngine
 
         static List<Collider2D> Colliders() => Engine.SceneObjects()
             .Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Collider2D>())
-            .Where(c => c.enabled && c.HasShape).ToList();
+            .Where(c => c.enabled).ToList();
 
         static bool InMask(Collider2D c, int mask) => ((1 << c.gameObject.layer) & mask) != 0;
+
+        /// <summary>True for about 90 or 270 degrees.</summary>
+        internal static bool QuarterTurn(float degrees) => Math.Abs(Mathf.Repeat(degrees, 180f) - 90f) < 1f;
 
         // ---- queries ----
 
@@ -157,7 +165,7 @@ namespace UnityEngine
         public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
             Cast(new Shape { c = origin, r = radius }, direction, distance, layerMask).FirstOrDefault();
         public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Cast(new Shape { c = origin, half = size / 2f }, direction, distance, layerMask).FirstOrDefault();
+            Cast(new Shape { c = origin, half = QuarterTurn(angle) ? new Vector2(size.y, size.x) / 2f : size / 2f }, direction, distance, layerMask).FirstOrDefault();
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
         {
             var circle = new Shape { c = point, r = radius };
@@ -295,7 +303,7 @@ namespace UnityEngine
                 Vector2 move = rb.moveTarget.HasValue ? rb.moveTarget.Value - rb.position : rb.velocity * dt;
                 rb.moveTarget = null;
                 Collider2D own = rb.GetComponentsInChildren<Collider2D>()
-                    .FirstOrDefault(c => c.enabled && !c.isTrigger && c.HasShape && c.attachedRigidbody == rb);
+                    .FirstOrDefault(c => c.enabled && !c.isTrigger && c.attachedRigidbody == rb);
                 if (own == null) { rb.position += move; continue; }
                 MoveBody(rb, own, move, touching);
             }
@@ -307,6 +315,23 @@ namespace UnityEngine
             contactPairs = touching;
 
             UpdateTriggers();
+            SendParticleCollisions();
+        }
+
+        /// <summary>A playing particle system hits each non-trigger collider on a body inside the box
+        /// that its shape covers.</summary>
+        static void SendParticleCollisions()
+        {
+            List<Collider2D> all = Colliders().Where(c => !c.isTrigger && c.attachedRigidbody != null).ToList();
+            foreach (ParticleSystem ps in Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<ParticleSystem>()).ToList())
+            {
+                if (!ps.isPlaying || ps.destroyed) continue;
+                Vector3 scale = ps.shape.scale;
+                var box = new Shape { c = ps.transform.position + ps.shape.position, half = new Vector2(Math.Abs(scale.x), Math.Abs(scale.y)) / 2f };
+                foreach (Collider2D c in all)
+                    if (!c.destroyed && Separation(box, c.GetShape(), out _, out _) <= 0f)
+                        Engine.Send(ps.gameObject, "OnParticleCollision", new object[] { c.gameObject });
+            }
         }
 
         static bool Solid(Collider2D c, Rigidbody2D self) => !c.isTrigger && c.attachedRigidbody != self;

@@ -14,7 +14,11 @@ namespace UnityEngine
     public class Texture2D : Object { }
     public class AudioClip : Object { }
     public class RuntimeAnimatorController : Object { }
-    public sealed class AnimationEvent { }
+    public sealed class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+    }
 
     public class Renderer : Component
     {
@@ -40,8 +44,7 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         public int positionCount;
-        public Vector3[] positions = new Vector3[0];
-        public void SetPositions(Vector3[] points) { positions = (Vector3[])points.Clone(); }
+        public void SetPositions(Vector3[] points) { }
     }
 
     public class Animator : Behaviour
@@ -53,6 +56,18 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void SetTrigger(string name) { triggers.Add(name); }
+        /// <summary>Stand-in only: the events of its clip, set by the scene.</summary>
+        public AnimationEvent[] events = new AnimationEvent[0];
+        internal float playedTime;
+
+        /// <summary>Runs the clip on by dt and sends each event it passes to the object.</summary>
+        internal void Advance(float dt)
+        {
+            float before = playedTime;
+            playedTime += dt;
+            foreach (AnimationEvent e in events)
+                if (e.time >= before && e.time < playedTime) Engine.Send(gameObject, e.functionName, new object[0]);
+        }
     }
 
     public class Animation : Behaviour
@@ -79,6 +94,8 @@ namespace UnityEngine
     public enum ParticleSystemShapeType { Sphere, Hemisphere, Cone, Box, Circle, Edge }
 
     /// <summary>Particles are records: the modules are structs that write through to the system.</summary>
+    /// <summary>Plays from the start, as on awake, until a script stops it; physics sends its
+    /// collisions.</summary>
     public class ParticleSystem : Component
     {
         internal int maxParticlesValue = 1000;
@@ -86,11 +103,11 @@ namespace UnityEngine
         internal float shapeRadius = 1f;
         internal ParticleSystemShapeType shapeType = ParticleSystemShapeType.Cone;
         internal float rateOverTimeValue = 10f;
-        internal Burst[] bursts = { new Burst(0f, 30) };
+        internal Burst[] bursts = new Burst[0];
         internal float sizeMultiplierValue = 1f;
         internal Color lifetimeColor = Color.white;
         Particle[] live = new Particle[0];
-        public bool isPlaying { get; private set; }
+        public bool isPlaying { get; private set; } = true;
 
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
@@ -122,9 +139,8 @@ namespace UnityEngine
 
         public struct Burst
         {
-            public float time;
             public int count;
-            public Burst(float time, int count) { this.time = time; this.count = count; }
+            public Burst(float time, int count) { this.count = count; }
         }
 
         public struct MainModule
@@ -151,6 +167,7 @@ namespace UnityEngine
             public MinMaxCurve rateOverTime { get => ps.rateOverTimeValue; set => ps.rateOverTimeValue = value.constant; }
             public Burst GetBurst(int index) => ps.bursts[index];
             public void SetBurst(int index, Burst burst) { ps.bursts[index] = burst; }
+            public void SetBursts(Burst[] bursts) { ps.bursts = (Burst[])bursts.Clone(); }
         }
 
         public struct SizeOverLifetimeModule
@@ -198,17 +215,12 @@ namespace UnityEngine.UI
     {
         public string text = string.Empty;
     }
-    public class Image : Graphic
-    {
-        public Sprite sprite;
-    }
+    public class Image : Graphic { }
     public class RawImage : Graphic { }
     public class InputField : Behaviour
     {
         public string text = string.Empty;
-        /// <summary>Stand-in only: whether Select was called.</summary>
-        public bool selected;
-        public void Select() { selected = true; }
+        public void Select() { }
     }
     public class Outline : Behaviour
     {

@@ -13,11 +13,7 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent
-        {
-            get => parentRef;
-            set => SetParent(value, true);
-        }
+        public Transform parent => parentRef;
         public Transform root
         {
             get
@@ -41,7 +37,7 @@ namespace UnityEngine
             get => parentRef == null ? localRotation : parentRef.rotation * localRotation;
             set => localRotation = parentRef == null ? value : Inverse(parentRef.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
         public Vector3 lossyScale => parentRef == null ? localScale : Vector3.Scale(parentRef.lossyScale, localScale);
         public Vector3 up => rotation * Vector3.up;
 
