@@ -50,8 +50,8 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
-        /// <summary>Stand-in only: the parameters and triggers set so far.</summary>
-        public readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        /// <summary>Stand-in only: the triggers set so far.</summary>
         public readonly List<string> triggers = new List<string>();
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
