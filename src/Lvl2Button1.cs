@@ -14,8 +14,7 @@ public class Lvl2Button1 : MonoBehaviour
     {
         if (CarryoverInfo.Instance.lvl5State)
         {
-            isDown = true;
-            platformToMove.GetComponent<LerpPlatformLvl2>().moveNow = true;
+            Press();
         }
     }
 
@@ -23,9 +22,14 @@ public class Lvl2Button1 : MonoBehaviour
     {
         if (collision.gameObject.tag == "Player")
         {
-            isDown = true;
-            // platformToMove must carry a LerpPlatformLvl2 component.
-            platformToMove.GetComponent<LerpPlatformLvl2>().moveNow = true;
+            Press();
         }
+    }
+
+    void Press()
+    {
+        isDown = true;
+        // platformToMove must carry a LerpPlatformLvl2 component.
+        platformToMove.GetComponent<LerpPlatformLvl2>().moveNow = true;
     }
 }

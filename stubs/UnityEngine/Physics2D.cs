@@ -47,7 +47,7 @@ namespace UnityEngine
         {
             Vector3 s = transform.lossyScale;
             var half = new Vector2(Math.Abs(size.x * s.x) / 2f, Math.Abs(size.y * s.y) / 2f);
-            return new Shape { c = Center, half = Physics2D.QuarterTurn(transform.rotation.eulerAngles.z) ? new Vector2(half.y, half.x) : half };
+            return new Shape { c = Center, half = Physics2D.Turned(half, transform.rotation.eulerAngles.z) };
         }
     }
 
@@ -146,8 +146,9 @@ namespace UnityEngine
 
         static bool InMask(Collider2D c, int mask) => ((1 << c.gameObject.layer) & mask) != 0;
 
-        /// <summary>True for about 90 or 270 degrees.</summary>
-        internal static bool QuarterTurn(float degrees) => Math.Abs(Mathf.Repeat(degrees, 180f) - 90f) < 1f;
+        /// <summary>The box's extents swapped when turned about 90 or 270 degrees.</summary>
+        internal static Vector2 Turned(Vector2 extents, float degrees) =>
+            Math.Abs(Mathf.Repeat(degrees, 180f) - 90f) < 1f ? new Vector2(extents.y, extents.x) : extents;
 
         // ---- queries ----
 
@@ -165,7 +166,7 @@ namespace UnityEngine
         public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
             Cast(new Shape { c = origin, r = radius }, direction, distance, layerMask).FirstOrDefault();
         public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Cast(new Shape { c = origin, half = QuarterTurn(angle) ? new Vector2(size.y, size.x) / 2f : size / 2f }, direction, distance, layerMask).FirstOrDefault();
+            Cast(new Shape { c = origin, half = Turned(size, angle) / 2f }, direction, distance, layerMask).FirstOrDefault();
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
         {
             var circle = new Shape { c = point, r = radius };
