@@ -18,8 +18,8 @@ public class ActivateMagnets : MonoBehaviour
         render = gameObject.GetComponent<SpriteRenderer>();
         if (hasBeenActivated)
         {
-            isDown = true;
             ActivateButton();
+            isDown = true;
         }
     }
 

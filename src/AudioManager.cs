@@ -129,6 +129,7 @@ public class AudioManager : MonoBehaviour
         }
         // An interrupted fade leaves the volume where it stopped and clears breakFade. isFading
         // stays set for the fade that replaced it.
+        bool interrupted = s.breakFade && !dontBreakThisFade;
         if(s.breakFade){
             audioS.volume = currentVolume;
             s.breakFade = false;
@@ -138,11 +139,12 @@ public class AudioManager : MonoBehaviour
         }
         if (stopAfter)
         {
-            // Restores the pre-fade volume so the next play of this sound is not silent.
-            audioS.volume = audioSOriginalVol;
-            if(s.breakFade && !dontBreakThisFade){
+            // An interrupted fade leaves the sound to the fade that replaced it.
+            if(interrupted){
                 yield break;
             }
+            // Restores the pre-fade volume so the next play of this sound is not silent.
+            audioS.volume = audioSOriginalVol;
             if(s.source.isPlaying){
                 s.source.Stop();
             }

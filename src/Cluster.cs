@@ -18,7 +18,7 @@ public class Cluster : MonoBehaviour
     {
         Debug.Log("Start cluster");
         // Needs an AudioManager on the CarryoverInfo object.
-        CarryoverInfo.Instance.GetComponent<AudioManager>().Play("CrystalForm");
+        CarryoverInfo.Instance.GetComponent<AudioManager>().Play(soundOnCreate);
     }
 
     void Update()

@@ -17,7 +17,7 @@ public class DisplayIndiTimers : MonoBehaviour
                 float bestTime = CarryoverInfo.Instance.levelDataList[i + 1].bestTime;
                 // For example, 125.4 seconds shows as "02:05.4".
                 string minutes = Mathf.Floor(bestTime % 3600 / 60).ToString("00");
-                string seconds = (bestTime % 60).ToString("00.0");
+                string seconds = (Mathf.Floor(bestTime % 60 * 10) / 10).ToString("00.0");
                 textFields[i].text = "Best: " + minutes + ":" + seconds;
             }
             else

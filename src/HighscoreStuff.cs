@@ -30,7 +30,8 @@ public class HighScores : MonoBehaviour
             int scoresPerColumn = numOfScoresToShow / columns;
 
             int startPos = (scoresPerColumn * x);
-            int endPos = (scoresPerColumn * (x + 1));
+            // The last column also takes the scores left over from the division.
+            int endPos = x == columns - 1 ? numOfScoresToShow : (scoresPerColumn * (x + 1));
             for (int i = startPos; i < endPos; i++)
             {
                 GameObject entry = Instantiate(highscoreTextField, scorePanel[x]);
@@ -111,7 +112,7 @@ public class HighScores : MonoBehaviour
         //Get entry info
         string usernameWithGUID = previousName + "_" + CarryoverInfo.Instance.uniqueID;
 
-        WWW unityWeb = new WWW(webURL + publicCode + "/pipe-get/" + usernameWithGUID);
+        WWW unityWeb = new WWW(webURL + publicCode + "/pipe-get/" + WWW.EscapeURL(usernameWithGUID));
         yield return unityWeb;
         //Get Error
         if (string.IsNullOrEmpty(unityWeb.error))
@@ -129,7 +130,7 @@ public class HighScores : MonoBehaviour
                 }
 
                 //Delete old entry
-                WWW unityWeb2 = new WWW(webURL + privateCode + "/delete/" + usernameWithGUID);
+                WWW unityWeb2 = new WWW(webURL + privateCode + "/delete/" + WWW.EscapeURL(usernameWithGUID));
                 yield return unityWeb2;
                 //Get Error
                 if (string.IsNullOrEmpty(unityWeb2.error))
@@ -165,7 +166,7 @@ public class HighScores : MonoBehaviour
         //Set name etc
         string usernameWithGUID = name + "_" + CarryoverInfo.Instance.uniqueID;
 
-        WWW unityWeb = new WWW(webURL + publicCode + "/pipe-get/" + usernameWithGUID);
+        WWW unityWeb = new WWW(webURL + publicCode + "/pipe-get/" + WWW.EscapeURL(usernameWithGUID));
         yield return unityWeb;
         //Get Error
         if (string.IsNullOrEmpty(unityWeb.error))
@@ -199,7 +200,7 @@ public class HighScores : MonoBehaviour
         //Make adjustments
         string usernameWithGUID = username + "_" + CarryoverInfo.Instance.uniqueID;
 
-        WWW unityWeb = new WWW(webURL + privateCode + "/add/" + WWW.EscapeURL(usernameWithGUID) + "/" + (100000 - seconds) + "/0/" + email);
+        WWW unityWeb = new WWW(webURL + privateCode + "/add/" + WWW.EscapeURL(usernameWithGUID) + "/" + (100000 - seconds) + "/0/" + WWW.EscapeURL(email));
         yield return unityWeb;
         //Get Error
         if (string.IsNullOrEmpty(unityWeb.error))
@@ -210,6 +211,7 @@ public class HighScores : MonoBehaviour
         else
         {
             Debug.Log("Error uploading: " + unityWeb.error);
+            userNameChanged = -1;
         }
     }
 
@@ -233,7 +235,7 @@ public class HighScores : MonoBehaviour
             //Give it a little time to update
             yield return new WaitForSeconds(0.2f);
 
-            WWW unityWeb2 = new WWW(webURL + publicCode + "/pipe-get/" + usernameWithGUID);
+            WWW unityWeb2 = new WWW(webURL + publicCode + "/pipe-get/" + WWW.EscapeURL(usernameWithGUID));
             yield return unityWeb2;
             //Get Error
             if (string.IsNullOrEmpty(unityWeb2.error))
@@ -290,7 +292,11 @@ public class HighScores : MonoBehaviour
 
     private void OutlineSelf(Transform transform, HighscoreEntry highscore)
     {
-        //Outline self
+        //Outline self, after dropping the outlines of the row's earlier entry
+        foreach (Outline old in transform.GetComponentsInChildren<Outline>())
+        {
+            Destroy(old);
+        }
         if (CarryoverInfo.Instance.playerName + "_" + CarryoverInfo.Instance.uniqueID == highscore.GetNameAndGUID())
         {
             foreach (Transform texts in transform)
@@ -316,7 +322,9 @@ public class HighScores : MonoBehaviour
             string uniqueID = string.Empty;
             if(userNameWithUniqueID.Length>1)
             {
-                uniqueID = userNameWithUniqueID[1];
+                // The ID follows the last underscore; a name may hold underscores of its own.
+                username = entryInfo[0].Substring(0, entryInfo[0].LastIndexOf('_'));
+                uniqueID = userNameWithUniqueID[userNameWithUniqueID.Length - 1];
             }
             int time = int.Parse(entryInfo[1]);
 

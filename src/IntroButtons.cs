@@ -93,7 +93,7 @@ public class IntroButtons : MonoBehaviour
             {
                 float totalSeconds = CarryoverInfo.Instance.levelDataList[i].bestTime;
                 string minutes = Mathf.Floor((totalSeconds % 3600) / 60).ToString("00");
-                string seconds = (totalSeconds % 60).ToString("00.0");
+                string seconds = (Mathf.Floor(totalSeconds % 60 * 10) / 10).ToString("00.0");
                 child.Find("BT").GetComponent<Text>().text = "Best: " + minutes + ":" + seconds;
             }
             else
@@ -132,7 +132,7 @@ public class IntroButtons : MonoBehaviour
 
         Time.timeScale = 1;
         GameObject.FindGameObjectWithTag("Player").GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezeAll;
-        GameObject.FindGameObjectWithTag("Player").tag = null;
+        GameObject.FindGameObjectWithTag("Player").tag = "Untagged";
 
         asyncSceneLoad = SceneManager.LoadSceneAsync("LevelSelect");
         asyncSceneLoad.allowSceneActivation = false;

@@ -50,7 +50,7 @@ public class LevelText : MonoBehaviour
     void Start()
     {
         theText.color = Color.clear;
-        transWhite = new Color(1, 0, 0, 0);
+        transWhite = new Color(1, 1, 1, 0);
     }
 
     // Update is called once per frame

@@ -49,7 +49,7 @@ public class LevelTimer : MonoBehaviour
             theTime += Time.deltaTime * speed;
             hours = Mathf.Floor((theTime % 216000) / 3600).ToString("00");
             minutes = Mathf.Floor((theTime % 3600) / 60).ToString("00");
-            seconds = (theTime % 60).ToString("00.0");
+            seconds = (Mathf.Floor(theTime % 60 * 10) / 10).ToString("00.0");
 
             if (text != null && CarryoverInfo.Instance.timerRef.initiated == false && paused == false)
             {

@@ -241,7 +241,7 @@ public class Magnet : MonoBehaviour
                 }
                 else if (check2 > 0)
                 {
-                    vel = new Vector2(0, grav.transform.GetComponent<Rigidbody2D>().velocity.y);
+                    vel = new Vector2(vel.x, grav.transform.GetComponent<Rigidbody2D>().velocity.y);
                 }
                 else if (check2 == 0)
                 {
@@ -301,7 +301,7 @@ public class Magnet : MonoBehaviour
         Collider2D hit = null;
         if (magnetType == MagnetType.box)
         {
-            float rotation = Quaternion.Angle(Quaternion.identity, transform.rotation);
+            float rotation = transform.eulerAngles.z;
             // The cast starts at the magnet and sweeps length units along -up.
             RaycastHit2D ray = Physics2D.BoxCast(transform.position, size, rotation, -transform.up, length, playerLayer);
             hit = ray.collider;

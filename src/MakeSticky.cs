@@ -20,9 +20,10 @@ public class MakeSticky : MonoBehaviour
 
     private void OnCollisionExit2D(Collision2D collision)
     {
-        if (collision.gameObject.tag == "Player")
+        // A platform the player has moved onto already holds it; only this one lets go.
+        if (collision.gameObject.tag == "Player" && collision.transform.parent == this.transform)
         {
-            // Unparents to the scene root, dropping any earlier parent.
+            // Unparents to the scene root.
             collision.transform.SetParent(null, true);
         }
     }

@@ -527,14 +527,14 @@ public class RalphController : MonoBehaviour
 
     /// <summary>
     /// A changeable face takes effect immediately and releases nothing; a non-changeable face locks
-    /// canChange for waitTime seconds and then releases it.
+    /// canChange for waitTime seconds and then releases it, unless a later face has taken its place.
     /// </summary>
     IEnumerator ChangeRalphFace(Sprite faceSprite, float waitTime, bool changeAble)
     {//are going to have to be pretty insistent on changes from other face if this is to work
         ralphFace.canChange = changeAble;
         GetComponent<SpriteRenderer>().sprite = faceSprite;
         yield return new WaitForSeconds(waitTime);
-        if (!changeAble)
+        if (!changeAble && GetComponent<SpriteRenderer>().sprite == faceSprite)
         {
             Debug.Log("Done Waiting");
             ralphFace.canChange = true;

@@ -28,12 +28,18 @@ public class RalphLightning : MonoBehaviour
         RaycastHit2D[] hit = Physics2D.RaycastAll(startPos, direction, lenght, solidLayer);
         if (hit.Length > 0)
         {
+            // Counts the WaterPass hits before the first solid one, which the hits' order by
+            // distance puts at hit[countOfTags].
             int countOfTags = 0;
             for (int i = 0; i < hit.Length; i++)
             {
                 if (hit[i].transform.CompareTag("WaterPass"))
                 {
                     countOfTags++;
+                }
+                else
+                {
+                    break;
                 }
             }
             // When every hit is WaterPass, the bolt passes through to full length and toggles
@@ -44,8 +50,6 @@ public class RalphLightning : MonoBehaviour
                 lightningBoltInst.GetComponent<LightningBoltScript>().Trigger();
                 return;
             }
-            // hit[countOfTags] is taken as the first non-WaterPass hit, which assumes all
-            // WaterPass hits come before it.
             int sub = countOfTags;
             int range = 1;
             if (hit.Length > countOfTags + 1)
@@ -53,9 +57,8 @@ public class RalphLightning : MonoBehaviour
                 for (int i = countOfTags; i < hit.Length; i++)
                 {
                     // Two hits under 0.01 apart, such as 3.000 and 3.005, count as touching, and
-                    // range 2 toggles both. If the last such pair does not start at the first
-                    // solid hit, sub differs and nothing is toggled.
-                    if (i != hit.Length - 1 && hit[i].distance + 0.01f > hit[i + 1].distance)
+                    // range 2 toggles both. Only a pair that starts at the first solid hit counts.
+                    if (i == countOfTags && i != hit.Length - 1 && hit[i].distance + 0.01f > hit[i + 1].distance)
                     {
                         sub = i;
                         range = 2;

@@ -55,10 +55,16 @@ public static class SaveManager
             FileStream file = File.Open(Application.dataPath + path + filename + ext, FileMode.Open);
 
             //Deserialize into SaveData type
-            SaveData data = bf.Deserialize(file) as SaveData;
-
-            //Close the file
-            file.Close();
+            SaveData data;
+            try
+            {
+                data = bf.Deserialize(file) as SaveData;
+            }
+            finally
+            {
+                //Close the file, also when the save can't be read
+                file.Close();
+            }
 
             wasEmpty = false;
             return data;

@@ -50,7 +50,7 @@ public class SendHighscore : MonoBehaviour
     {
         hours = Mathf.Floor((usedTimerSeconds % 216000) / 3600).ToString("00");
         minutes = Mathf.Floor((usedTimerSeconds % 3600) / 60).ToString("00");
-        seconds = (usedTimerSeconds % 60).ToString("00");
+        seconds = Mathf.Floor(usedTimerSeconds % 60).ToString("00");
         timerText.text = hours + ":" + minutes + ":" + seconds;
         if (position == 1)
         {

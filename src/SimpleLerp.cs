@@ -31,7 +31,8 @@ public class SimpleLerp : MonoBehaviour
             // speed 0.1 and 60fps that is about 0.17% per frame.
             transform.position = Vector2.Lerp(transform.position, endPos, speed * Time.deltaTime);
 
-            if (Mathf.Approximately(nowPos.x, endPos.x) && Mathf.Approximately(nowPos.y, endPos.y) && repeat == true)
+            // Easing stops short of the point in float steps, so arriving means within 0.01.
+            if (Vector2.Distance(nowPos, endPos) < 0.01f && repeat == true)
             {
                 forward = false;
             }
@@ -40,7 +41,7 @@ public class SimpleLerp : MonoBehaviour
         {
             transform.position = Vector2.Lerp(transform.position, startPos, speed * Time.deltaTime);
 
-            if (Mathf.Approximately(nowPos.x, startPos.x) && Mathf.Approximately(nowPos.y, startPos.y))
+            if (Vector2.Distance(nowPos, startPos) < 0.01f)
             {
                 forward = true;
             }

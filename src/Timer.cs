@@ -26,7 +26,7 @@ public class Timer : MonoBehaviour
             theTime += Time.deltaTime * speed;
             hours = Mathf.Floor((theTime % 216000) / 3600).ToString("00");
             minutes = Mathf.Floor((theTime % 3600) / 60).ToString("00");
-            seconds = (theTime % 60).ToString("00");
+            seconds = Mathf.Floor(theTime % 60).ToString("00");
             text.text = hours + ":" + minutes + ":" + seconds;
 
             timeString = text.text;

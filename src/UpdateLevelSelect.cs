@@ -53,7 +53,7 @@ public class UpdateLevelSelect : MonoBehaviour
                 // Example: 125.34 s gives "02" minutes and "05.3" seconds, shown as "Best:
                 // 02:05.3". Whole hours are dropped.
                 string minutes = Mathf.Floor((time % 3600) / 60).ToString("00");
-                string seconds = (time % 60).ToString("00.0");
+                string seconds = (Mathf.Floor(time % 60 * 10) / 10).ToString("00.0");
 
                 levelPanelChild.Find("BT").GetComponent<Text>().text = "Best: " + minutes + ":" + seconds;
             }

@@ -146,9 +146,8 @@ public class WaterfallSource : MonoBehaviour
     }
     public void InstantiateSplashGO()
     {
-        // Atan2 returns radians, and this multiplies by PI / 180 rather than Rad2Deg before Euler
-        // takes the value as degrees.
-        Quaternion splashRotation = Quaternion.Euler(0, 0, Mathf.Atan2(fallDirection.y, fallDirection.x) * Mathf.PI / 180);
+        // Atan2 returns radians, and Euler takes degrees.
+        Quaternion splashRotation = Quaternion.Euler(0, 0, Mathf.Atan2(fallDirection.y, fallDirection.x) * Mathf.Rad2Deg);
         splashGO = Instantiate(splashPrefab, transform.position, splashRotation, transform);
     }
     //Returns the closest obstacle

@@ -147,5 +147,26 @@ public class HighscoreTests : GameTest
 
         Info.highscoreRef.ChangeScoreUsername("Ralph", "Rolf");
         Assert.True(Wait(() => Info.highscoreRef.userNameChanged == -1));
+
+        // A service that finds and deletes the entry, then fails to store it under the new name.
+        var failingAdds = new System.Net.HttpListener();
+        failingAdds.Prefixes.Add("http://*:" + LeaderboardPort + "/");
+        failingAdds.Start();
+        System.Threading.Tasks.Task.Run(() =>
+        {
+            while (failingAdds.IsListening)
+            {
+                System.Net.HttpListenerContext context = failingAdds.GetContext();
+                string path = context.Request.Url.AbsolutePath;
+                context.Response.StatusCode = path.Contains("/add/") ? 500 : 200;
+                byte[] body = System.Text.Encoding.UTF8.GetBytes(path.Contains("/pipe-get/") ? "Ralph_1|99940|0||date|0\n" : "OK");
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            }
+        });
+        Info.highscoreRef.ChangeScoreUsername("Ralph", "Rolf");
+        bool reported = Wait(() => Info.highscoreRef.userNameChanged == -1);
+        failingAdds.Close();
+        Assert.True(reported);
     }
 }

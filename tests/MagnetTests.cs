@@ -84,17 +84,20 @@ public class MagnetTests : GameTest
     [Fact]
     public void AButtonSwitchesItsMagnetOnceAndASwitchTogglesItEachTime()
     {
-        Magnet held = null, switched = null;
+        Magnet held = null, switched = null, preset = null;
         ActivateMagnets button = null, lever = null;
         GameObject ralph = Playground(extras: () =>
         {
             held = BoxMagnet(20, 6, false);
             switched = BoxMagnet(40, 6, false);
+            preset = BoxMagnet(60, 6, false);
             button = Button(3, held, false);
             lever = Button(-3, switched, true);
+            Button(10, preset, false).hasBeenActivated = true;
         });
         button.isDown = false;
         Run(0.1f);
+        Assert.True(preset.activated);
         ralph.transform.position = new Vector3(3, 0.5f, 0);
         Run(0.1f);
         Assert.True(held.activated && button.isDown);

@@ -186,11 +186,12 @@ public class PlatformTests : GameTest
     [Fact]
     public void AStickyPlatformCarriesRalphAndAPlatformRotates()
     {
-        GameObject sticky = null;
+        GameObject sticky = null, next = null;
         Rigidbody spinner = null;
         GameObject ralph = Playground(extras: () =>
         {
             sticky = Platform<MakeSticky>("Sticky", 0, 3).gameObject;
+            next = Platform<MakeSticky>("NextSticky", 2, 3).gameObject;
             GameObject spin = Scenes.Obj("Spinner", null, 20, 5);
             spinner = spin.AddComponent<Rigidbody>();
             spin.AddComponent<RotatePlatform>().speed = 0.5f;
@@ -200,6 +201,10 @@ public class PlatformTests : GameTest
         Run(0.5f);
         Assert.Same(sticky.transform, ralph.transform.parent);
         Assert.Equal(90f, spinner.rotation.eulerAngles.z, 0);
+        Body(ralph).velocity = new Vector2(4, 0);
+        Assert.True(RunUntil(() => ralph.transform.position.x > 1.8f, 1));
+        Run(0.1f);
+        Assert.Same(next.transform, ralph.transform.parent);
         Body(ralph).velocity = new Vector2(10, 8);
         Run(0.5f);
         Assert.Null(ralph.transform.parent);
@@ -209,7 +214,7 @@ public class PlatformTests : GameTest
     public void ButtonsStartTheirLerpingPlatforms()
     {
         Lvl2Button1 button2 = null;
-        SimpleLerp hoverBot = null;
+        SimpleLerp hoverBot = null, repeater = null;
         GameObject platform2 = null, platform3 = null;
         GameObject ralph = Playground(extras: () =>
         {
@@ -217,6 +222,7 @@ public class PlatformTests : GameTest
             platform3 = Platform<LerpPlatformLvl3>("Lerp3", 20, 5).gameObject;
             hoverBot = Platform<SimpleLerp>("HoverBot", 30, 5, l => l.offset = new Vector2(0, 4));
             hoverBot.speed = 5;
+            repeater = Platform<SimpleLerp>("Repeater", 40, 3.1f, l => { l.offset = Vector2.up; l.speed = 2; l.repeat = l.moveNow = true; });
             button2 = Trigger<Lvl2Button1>("Button2", 3, 0.5f, 1, 1, b => b.platformToMove = platform2);
             Trigger<lvl5savestate>("SaveState", 5, 0.5f, 1, 1, s => s.leButton = button2.gameObject);
             Trigger<Lvl3Button1>("Button3", 7, 0.5f, 1, 1, b =>
@@ -251,6 +257,8 @@ public class PlatformTests : GameTest
         Run(1);
         Assert.True(button2.isDown);
         Assert.InRange(platform2.transform.position.x, 11, 12.4f);
+        Assert.True(RunUntil(() => repeater.transform.position.y > 4.09f, 4));
+        Assert.True(RunUntil(() => repeater.transform.position.y < 3.5f, 4));
     }
 
     [Fact]

@@ -164,10 +164,18 @@ public class RalphTests : GameTest
     public void TheRightButtonSendsLightningThatTogglesTheMagnetItHits()
     {
         Magnet magnet = null;
-        GameObject ralph = Playground(magnet: true, extras: () => magnet = MagnetTests.BoxMagnet(4, 1, false));
+        // Behind the magnet: water the bolt passes, then two solids that touch.
+        GameObject ralph = Playground(magnet: true, extras: () =>
+        {
+            magnet = MagnetTests.BoxMagnet(4, 1, false);
+            GameObject water = Scenes.Ground("Water", 6, 0.5f, 0.4f, 2);
+            water.tag = "WaterPass";
+            Scenes.Activate(water, Scenes.Ground("Crate", 7, 0.5f, 1, 1), Scenes.Ground("Wall", 7, 1, 1, 2));
+        });
         Run(0.1f);
         Click(1, ralph.transform.position + new Vector3(1, 0, 0));
         Assert.True(magnet.activated);
+        Assert.Equal(2.5f, GameObject.Find("LightningBolt(Clone)/LightningEnd").transform.position.x, 2);
         Assert.Equal(1, GameObject.Find("LightningBolt(Clone)").GetComponent<DigitalRuby.LightningBolt.LightningBoltScript>().triggerCount);
         Assert.Same(magnet.gameObject, ralph.GetComponent<RalphLightning>().lastMagnet);
 

@@ -204,6 +204,13 @@ public class WorldTests : GameTest
         Run(0.6f);
         Assert.False(Audio.getSound("Die").isPlaying);
         Assert.Equal(0.8f, Audio.getVolume("Die"));
+        Audio.Play("Die");
+        Audio.FadeToVolume("Die", 0, 1, true);
+        Run(0.3f);
+        Audio.FadeToVolume("Die", 1, 0.5f);
+        Run(1f);
+        Assert.True(Audio.getSound("Die").isPlaying);
+        Assert.Equal(1f, Audio.getVolume("Die"));
 
         GameObject go = Scenes.Obj("Music");
         AudioManager music = go.AddComponent<AudioManager>();

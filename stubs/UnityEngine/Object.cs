@@ -80,7 +80,8 @@ namespace UnityEngine
         public string tag
         {
             get => tagValue;
-            set => tagValue = string.IsNullOrEmpty(value) ? "Untagged" : value;
+            // As in the engine, a tag must name a defined tag: none is not one.
+            set => tagValue = string.IsNullOrEmpty(value) ? throw new ArgumentException("Tag: " + value + " is not defined.") : value;
         }
         public bool CompareTag(string t) => tagValue == t;
         public bool activeSelf => activeSelfFlag;
