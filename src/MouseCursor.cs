@@ -33,15 +33,13 @@ public class MouseCursor : MonoBehaviour
         mousePos = ClampMagnitude(mousePos, 5, 1);
 
         transform.position = centerPoint + new Vector3(mousePos.x, mousePos.y, -3);
-
-        return;
     }
 
     public static Vector3 ClampMagnitude(Vector3 v, float max, float min)
     {
-        double sm = v.sqrMagnitude;
-        if (sm > (double)max * (double)max) return v.normalized * max;
-        else if (sm < (double)min * (double)min) return v.normalized * min;
+        float sm = v.sqrMagnitude;
+        if (sm > max * max) return v.normalized * max;
+        else if (sm < min * min) return v.normalized * min;
         return v;
     }
 }

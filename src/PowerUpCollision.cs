@@ -37,7 +37,7 @@ public class PowerUpCollision : MonoBehaviour
     {
         yield return new WaitForSeconds(delay);
 
-        GameObject animation = (GameObject)Instantiate(gainPowerParticleAnimation, transform.position, transform.rotation);
+        GameObject animation = Instantiate(gainPowerParticleAnimation, transform.position, transform.rotation);
         animation.GetComponent<PowerupAnimPlayer>().playerTarget = player;
     }
 }
