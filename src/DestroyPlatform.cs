@@ -51,12 +51,12 @@ public class DestroyPlatform : MonoBehaviour
 
     }
 
-    IEnumerator DestroyTiles(ContactPoint2D[] colon)
+    IEnumerator DestroyTiles(ContactPoint2D[] contactPoints)
     {
         yield return new WaitForSeconds(0.5f);
         Vector3 hitPosition = Vector3.zero;
 
-        foreach (ContactPoint2D hit in colon)
+        foreach (ContactPoint2D hit in contactPoints)
         {
             // The point is nudged 0.01 units against the contact normal so it falls inside a tile
             // cell rather than on its edge.

@@ -15,13 +15,13 @@ public class DustParticles : MonoBehaviour
 		// the parent's localScale.
 		particleBounds = transform.parent.GetComponent<SpriteRenderer> ().sprite.bounds;
 		particles = new ParticleSystem.Particle[dustParticles.main.maxParticles];
-		ParticleSystem.ShapeModule voidshape = dustParticles.shape;
+		ParticleSystem.ShapeModule shape = dustParticles.shape;
 
-		voidshape.scale = new Vector3 (particleBounds.size.x * transform.parent.localScale.x, particleBounds.size.y * transform.parent.localScale.y, 0);
+		shape.scale = new Vector3 (particleBounds.size.x * transform.parent.localScale.x, particleBounds.size.y * transform.parent.localScale.y, 0);
 
-		ParticleSystem.EmissionModule voidemission = dustParticles.emission;
+		ParticleSystem.EmissionModule emission = dustParticles.emission;
 		// Half the area's diagonal: a 6 by 8 area gives 10 / 2 = 5 particles per second.
-		voidemission.rateOverTime = new Vector2 (particleBounds.size.x * transform.parent.localScale.x, particleBounds.size.y * transform.parent.localScale.y).magnitude / 2f;
+		emission.rateOverTime = new Vector2 (particleBounds.size.x * transform.parent.localScale.x, particleBounds.size.y * transform.parent.localScale.y).magnitude / 2f;
 	}
 
 	// Update is called once per frame

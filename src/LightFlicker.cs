@@ -55,8 +55,8 @@ public class LightFlicker : MonoBehaviour
         // Child particles take on the light's current colour every frame.
         if (dustParticles != null)
         {
-            ParticleSystem.ColorOverLifetimeModule voidcolor = dustParticles.colorOverLifetime;
-            voidcolor.color = currentColor;
+            ParticleSystem.ColorOverLifetimeModule colorOverLifetime = dustParticles.colorOverLifetime;
+            colorOverLifetime.color = currentColor;
         }
 	}
 

@@ -36,14 +36,14 @@ public class Lightning : MonoBehaviour
         line.positionCount = 8;
         path[0] = from;
         Vector2 direction = to - from;
-        float dierectionMagnitude = direction.magnitude;
-        Vector3 angle = direction.normalized;
+        float directionMagnitude = direction.magnitude;
+        Vector3 unitDirection = direction.normalized;
         Vector3 perpendicular = Vector3.Cross(from - to, Vector3.forward);
         perpendicular.Normalize();
         
         for (int i = 1; i < line.positionCount - 1; i++)
         {
-            path[i] = transform.position + angle * ((float)i / line.positionCount * dierectionMagnitude) + perpendicular*Mathf.Sin(((float)i / line.positionCount) * 50)*0.2f;
+            path[i] = transform.position + unitDirection * ((float)i / line.positionCount * directionMagnitude) + perpendicular*Mathf.Sin(((float)i / line.positionCount) * 50)*0.2f;
         }
 
         path[line.positionCount - 1] = to;

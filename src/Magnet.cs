@@ -271,8 +271,8 @@ public class Magnet : MonoBehaviour
         {
             // The box keeps only particles inside the bounds. The circle drops those inside the
             // core so they vanish before reaching the centre.
-            int stuff = upwardsEffect.GetParticles(particles);
-            for (int i = 0; i < stuff; i++)
+            int particleCount = upwardsEffect.GetParticles(particles);
+            for (int i = 0; i < particleCount; i++)
             {
                 if (particleBounds.Contains(particles[i].position) == false)
                 {
@@ -280,20 +280,20 @@ public class Magnet : MonoBehaviour
                     particles[i].remainingLifetime = -1;
                 }
             }
-            upwardsEffect.SetParticles(particles, stuff);
+            upwardsEffect.SetParticles(particles, particleCount);
         }
         else if (magnetType == MagnetType.circle)
         {
             
-            int stuff = upwardsEffect.GetParticles(particles);
-            for (int i = 0; i < stuff; i++)
+            int particleCount = upwardsEffect.GetParticles(particles);
+            for (int i = 0; i < particleCount; i++)
             {
                 if (particleBounds.Contains(particles[i].position) == true)
                 {
                     particles[i].remainingLifetime = -1;
                 }
             }
-            upwardsEffect.SetParticles(particles, stuff);
+            upwardsEffect.SetParticles(particles, particleCount);
         }
     }
     Gravity CheckIfPlayerIsUnder()

@@ -106,9 +106,9 @@ public class PlayerDie : MonoBehaviour
 
     public void DieWater(){
         GetComponent<RalphController>().DeathFace(true);
-        float num = UnityEngine.Random.Range(0.0f, 1.0f);
+        float soundChoice = UnityEngine.Random.Range(0.0f, 1.0f);
         float pitch = UnityEngine.Random.Range(0.8f, 1.2f);
-        if(num < 0.5f){
+        if(soundChoice < 0.5f){
             CarryoverInfo.Instance.audioManager.Play("DieDrowning1", pitch);
         }else{
             CarryoverInfo.Instance.audioManager.Play("DieDrowning2", pitch);

@@ -71,10 +71,10 @@ public class RalphController : MonoBehaviour
     bool isGrounded;
     float timeSinceGround;
     float timeStandingStill;
-    Vector2[] last5Velocity;
-    int last5VelocityPosition;
+    Vector2[] velocityHistory;
+    int historyPosition;
 
-    float[] last5Magnitude;
+    float[] magnitudeHistory;
 
     float objDistanceToGround;
 
@@ -146,8 +146,8 @@ public class RalphController : MonoBehaviour
         // The history buffers hold about two seconds of frames at the first frame's rate; e.g.
         // deltaTime 0.0167 gives 59, so 118 samples. A very slow first frame makes them short.
         int framerate = (int)(1 / Time.deltaTime);
-        last5Velocity = new Vector2[framerate * 2];
-        last5Magnitude = new float[framerate * 2];
+        velocityHistory = new Vector2[framerate * 2];
+        magnitudeHistory = new float[framerate * 2];
         ralphFace.canChange = true;
 
         // Level1 without a checkpoint starts in the intro: push power is withheld and the face is
@@ -188,33 +188,33 @@ public class RalphController : MonoBehaviour
 
         // The velocity ring buffer overwrites its oldest slot; the averages include zero slots
         // until it has filled once.
-        last5Velocity[last5VelocityPosition] = liveVelocity = GetComponent<Rigidbody2D>().velocity;
-        last5VelocityPosition++;
-        if (last5VelocityPosition >= last5Velocity.Length)
+        velocityHistory[historyPosition] = liveVelocity = GetComponent<Rigidbody2D>().velocity;
+        historyPosition++;
+        if (historyPosition >= velocityHistory.Length)
         {
-            last5VelocityPosition = 0;
+            historyPosition = 0;
         }
-        float futureX = 0;
-        float futureY = 0;
-        for (int i = 0; i < last5Velocity.Length; i++)
+        float sumX = 0;
+        float sumY = 0;
+        for (int i = 0; i < velocityHistory.Length; i++)
         {
-            futureX = futureX + last5Velocity[i].x;
-            futureY = futureY + last5Velocity[i].y;
+            sumX = sumX + velocityHistory[i].x;
+            sumY = sumY + velocityHistory[i].y;
         }
-        averageVelocityVector = new Vector2(futureX / last5Velocity.Length, futureY / last5Velocity.Length);
+        averageVelocityVector = new Vector2(sumX / velocityHistory.Length, sumY / velocityHistory.Length);
 
         liveVelocityMagnitude = liveVelocity.magnitude;
 
         // This uses the already advanced index, so the magnitude slot is one ahead of the velocity
         // slot; only the average speedBoi is read, so the offset does not matter.
-        last5Magnitude[last5VelocityPosition] = liveVelocityMagnitude;
+        magnitudeHistory[historyPosition] = liveVelocityMagnitude;
 
-        float futureMagnitude = 0;
-        for (int i = 0; i < last5Magnitude.Length; i++)
+        float sumMagnitude = 0;
+        for (int i = 0; i < magnitudeHistory.Length; i++)
         {
-            futureMagnitude = futureMagnitude + last5Magnitude[i];
+            sumMagnitude = sumMagnitude + magnitudeHistory[i];
         }
-        speedBoi = futureMagnitude / last5Magnitude.Length;
+        speedBoi = sumMagnitude / magnitudeHistory.Length;
         #endregion
 
         if (SceneManager.GetActiveScene().name == "Level1" && !doSkip && CarryoverInfo.Instance.furthestLevel > 1 && !CarryoverInfo.Instance.checkpointUsed && gameObject.name == "Ralph" && Input.GetKeyDown("w"))
@@ -334,7 +334,7 @@ public class RalphController : MonoBehaviour
             // least 2 seconds airborne and speedBoi over 4.
             if (!isGrounded)
             {
-                GameObject sindInst = Instantiate(dustParticles, new Vector2(ground.point.x, ground.point.y), Quaternion.Euler(new Vector3(0, 0, -angle)));
+                GameObject dustInst = Instantiate(dustParticles, new Vector2(ground.point.x, ground.point.y), Quaternion.Euler(new Vector3(0, 0, -angle)));
 
                 if (Time.time - timeSinceGround > 2 && speedBoi > 4f)
                 {
@@ -343,13 +343,13 @@ public class RalphController : MonoBehaviour
 
                     // Volume scales with speed, e.g. speedBoi 12 gives 0.6, clamped to the range
                     // 0.5 to 1.
-                    float shakeVoLume = Mathf.Clamp(speedBoi / 20, 0.5f, 1);
+                    float shakeVolume = Mathf.Clamp(speedBoi / 20, 0.5f, 1);
 
-                    CarryoverInfo.Instance.audioManager.Play("HitGround", 1, shakeVoLume);
+                    CarryoverInfo.Instance.audioManager.Play("HitGround", 1, shakeVolume);
 
-                    var siz = sindInst.GetComponent<ParticleSystem>().sizeOverLifetime;
+                    var siz = dustInst.GetComponent<ParticleSystem>().sizeOverLifetime;
                     siz.sizeMultiplier *= (speedBoi / 8);
-                    var em = sindInst.GetComponent<ParticleSystem>().emission;
+                    var em = dustInst.GetComponent<ParticleSystem>().emission;
                     var bur = em.GetBurst(0);
                     bur.count = 20;
                     em.SetBurst(0, bur);
