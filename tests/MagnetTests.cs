@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Magnets, their buttons and switches (job 9).</summary>
+/// <summary>Magnets, their buttons and switches.</summary>
 public class MagnetTests : GameTest
 {
     static readonly Sprite On = new Sprite(), Off = new Sprite();

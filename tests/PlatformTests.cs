@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Tilemaps;
 using Xunit;
 
-/// <summary>Platforms, their triggers and buttons, pads and shards (job 10).</summary>
+/// <summary>Platforms, their triggers and buttons, pads and shards.</summary>
 public class PlatformTests : GameTest
 {
     /// <summary>A solid 2 by 0.5 platform with a body (kinematic unless told) and its mover.</summary>

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Playing Ralph (job 7) and his powers (job 8).</summary>
+/// <summary>Playing Ralph and his powers.</summary>
 public class RalphTests : GameTest
 {
     [Fact]

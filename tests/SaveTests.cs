@@ -7,7 +7,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Saving (job 5) and the game-wide manager that holds the save.</summary>
+/// <summary>Saving and the game-wide manager that holds the save.</summary>
 public class SaveTests : GameTest
 {
     static void NewRun()
