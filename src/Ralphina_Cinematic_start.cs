@@ -76,13 +76,13 @@ public class Ralphina_Cinematic_start : MonoBehaviour
         // Named trigger objects in the scene push the character along its scripted path.
         if (collision.gameObject.name == "ForceAdd")
         {
-            Vector2 powerUp = new Vector2(0, -8);
-            GetComponent<Rigidbody2D>().AddForce(powerUp, ForceMode2D.Impulse);
+            Vector2 push = new Vector2(0, -8);
+            GetComponent<Rigidbody2D>().AddForce(push, ForceMode2D.Impulse);
         }
         if (collision.gameObject.name == "ForceAdd2")
         {
-            Vector2 powerUp = new Vector2(3, 0);
-            GetComponent<Rigidbody2D>().AddForce(powerUp, ForceMode2D.Impulse);
+            Vector2 push = new Vector2(3, 0);
+            GetComponent<Rigidbody2D>().AddForce(push, ForceMode2D.Impulse);
         }
 
         if (collision.gameObject.name == "KillRalphina")

@@ -42,14 +42,14 @@ public class SmoothFollow2D : MonoBehaviour
     {
         // Needs a child named "Main Camera". Each of its children must have a Camera. Their
         // starting sizes are kept so every zoom adds the same amount to each.
-        Transform findChildManually = transform.Find("Main Camera");
+        Transform mainCamera = transform.Find("Main Camera");
 
-        subCamList = new Camera[findChildManually.childCount];
-        originalOrthoSize = new float[findChildManually.childCount];
+        subCamList = new Camera[mainCamera.childCount];
+        originalOrthoSize = new float[mainCamera.childCount];
 
-        for (int i = 0; i < findChildManually.childCount; i++)
+        for (int i = 0; i < mainCamera.childCount; i++)
         {
-            Camera subCam = findChildManually.GetChild(i).GetComponent<Camera>();
+            Camera subCam = mainCamera.GetChild(i).GetComponent<Camera>();
             subCamList[i] = subCam;
             originalOrthoSize[i] = subCam.orthographicSize;
         }

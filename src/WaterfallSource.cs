@@ -85,9 +85,9 @@ public class WaterfallSource : MonoBehaviour
                 transform.position + (Vector3)segmentAnchor + (Vector3)fallDirection * i,
                 Quaternion.identity,
                 transform);
-            Segment temp = new Segment(segment);
-            temp.SetDirection(fallDirection);
-            Segments.Add(temp);
+            Segment newSegment = new Segment(segment);
+            newSegment.SetDirection(fallDirection);
+            Segments.Add(newSegment);
         }
     }
     //Sets the state of the selected segments amount
