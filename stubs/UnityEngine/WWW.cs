@@ -43,6 +43,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    /// <summary>Named by the scripts' using directives only.</summary>
-    public static class UnityWebRequestStandIn { }
+    /// <summary>The namespace is named by the scripts' using directives only; nothing calls the class.</summary>
+    public class UnityWebRequest { }
 }
